@@ -5,7 +5,7 @@ using System;
 
 namespace EasyMobile
 {
-    public enum BannerAdPosition { Top, Bottom }
+    public enum BannerAdPosition { Bottom }
 
     public static class AdManager
     {
