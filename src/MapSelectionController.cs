@@ -46,7 +46,7 @@ public class MapSelectionController : MonoBehaviour
         // Totals across all stored maps are reported to the "rank_score" and "rank_star" boards.
         // int.Parse throws if a stored value is not an integer string.
         int starCount = 0, scoreCount = 0;
-        for (int i = 0; i < UserData.Instance.MapsData.Count; i ++)
+        for (int i = 0; UserData.Instance.MapsData != null && i < UserData.Instance.MapsData.Count; i ++)
         {
             Hashtable mapData = (Hashtable) UserData.Instance.MapsData[i];
             scoreCount += int.Parse(mapData[Settings.MapScoreKey].ToString());

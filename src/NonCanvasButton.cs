@@ -49,7 +49,7 @@ public class NonCanvasButton : MonoBehaviour
         if (defaultSprite == null)
             if (sprite.sprite != null)
                 defaultSprite = sprite.sprite;
-        Interactable = false;
+        Interactable = _interactable;
     }
 	void Update ()
     {
@@ -69,7 +69,9 @@ public class NonCanvasButton : MonoBehaviour
             }
             else if (testTouch.phase == TouchPhase.Ended || testTouch.phase == TouchPhase.Canceled)
             {
-                // Fires only if the press also began inside this button.
+                // Lifting the touch anywhere restores the default sprite; the press fires only if it
+                // also began inside this button.
+                sprite.sprite = defaultSprite;
                 if (bound.bounds.Contains((Vector2)GetWorldPosition(testTouch.position)) && isTouchedIn)
                 {
                     OnTouchRelease();                    
@@ -106,12 +108,14 @@ public class NonCanvasButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires onButtonPress. Calling it directly skips both the Interactable and the bounds checks.
+    /// Fires onButtonPress, then onButtonRelease. Calling it directly skips both the Interactable
+    /// and the bounds checks.
     /// </summary>
     public void OnTouchRelease()
     {
         sprite.sprite = defaultSprite;
         onButtonPress.Invoke();
+        onButtonRelease.Invoke();
     }
 
     public void Hello()

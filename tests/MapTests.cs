@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using EasyMobile;
 using UnityEngine;
@@ -197,6 +198,12 @@ public class MapTests
         scene.Button(1).onButtonPress.AddListener(scene.Button(1).Hello);
         scene.TapLevel(1);
         Assert.Contains("Hello", console.ToString());
+
+        // A button enabled in the inspector starts enabled: the scene sets the flag before Awake.
+        NonCanvasButton enabled = scene.Button(90);
+        typeof(NonCanvasButton).GetField("_interactable", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(enabled, true);
+        enabled.Call("Awake");
+        Assert.True(enabled.Interactable);
     }
 
     [Fact]
