@@ -43,7 +43,7 @@ public class MapSelectionController : MonoBehaviour
 
         AdManager.ShowBannerAd(BannerAdPosition.Bottom);
 
-        // Totals across all stored maps are reported to the "rank_score" and "rank_star" boards.
+        // Totals across all stored maps are reported to the score and stars leaderboards.
         // int.Parse throws if a stored value is not an integer string.
         int starCount = 0, scoreCount = 0;
         for (int i = 0; UserData.Instance.MapsData != null && i < UserData.Instance.MapsData.Count; i ++)
@@ -52,8 +52,8 @@ public class MapSelectionController : MonoBehaviour
             scoreCount += int.Parse(mapData[Settings.MapScoreKey].ToString());
             starCount += int.Parse(mapData[Settings.MapStarKey].ToString());
         }
-        GameServiceManager.ReportScore(scoreCount, "rank_score");
-        GameServiceManager.ReportScore(starCount, "rank_star");
+        GameServiceManager.ReportScore(scoreCount, EM_GameServiceConstants.Leaderboard_rank_score);
+        GameServiceManager.ReportScore(starCount, EM_GameServiceConstants.Leaderboard_rank_star);
     }
 	
 	/// <summary>
