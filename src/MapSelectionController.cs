@@ -48,7 +48,7 @@ public class MapSelectionController : MonoBehaviour
         int starCount = 0, scoreCount = 0;
         for (int i = 0; UserData.Instance.MapsData != null && i < UserData.Instance.MapsData.Count; i ++)
         {
-            Hashtable mapData = (Hashtable) UserData.Instance.MapsData[i];
+            Hashtable mapData = UserData.Instance.MapsData[i];
             scoreCount += int.Parse(mapData[Settings.MapScoreKey].ToString());
             starCount += int.Parse(mapData[Settings.MapStarKey].ToString());
         }
@@ -84,7 +84,7 @@ public class MapSelectionController : MonoBehaviour
             int starOldLevel = 0;
             for (int i = 0; i < _passedLevels; i++)
             {
-                Hashtable mapData = (Hashtable)UserData.Instance.MapsData[i];
+                Hashtable mapData = UserData.Instance.MapsData[i];
                 int level = int.Parse(mapData[Settings.MapLevelKey].ToString());
                 // Stored levels are 1-based. Entries past the last button are ignored.
                 if (level - 1 < _mapsBtnList.Length)
@@ -486,8 +486,7 @@ public class MapSelectionController : MonoBehaviour
     /// </summary>
     void GoToBtn(Transform btn)
     {
-        Vector2 target = new Vector2(mapContentPanel.anchoredPosition.x, -btn.position.y / 0.0099753095f + 4050f);
-        Vector2 end = new Vector2(mapContentPanel.anchoredPosition.x, target.y);
+        Vector2 end = new Vector2(mapContentPanel.anchoredPosition.x, -btn.position.y / 0.0099753095f + 4050f);
         var camera = FindObjectOfType<CameraMovement>();
         // The camera is refreshed on every tween step so it tracks the content. A missing
         // CameraMovement is skipped.
