@@ -59,20 +59,20 @@ public class NonCanvasButton : MonoBehaviour
         // frame.
         if (Input.touchCount > 0)
         {
-            Touch testTouch = Input.GetTouch(0);
-            if (testTouch.phase == TouchPhase.Began)
+            Touch touch = Input.GetTouch(0);
+            if (touch.phase == TouchPhase.Began)
             {
-                if (bound.bounds.Contains((Vector2)GetWorldPosition(testTouch.position)))
+                if (bound.bounds.Contains((Vector2)GetWorldPosition(touch.position)))
                 {
                     OnTouchPressed();
                 }    
             }
-            else if (testTouch.phase == TouchPhase.Ended || testTouch.phase == TouchPhase.Canceled)
+            else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
             {
                 // Lifting the touch anywhere restores the default sprite; the press fires only if it
                 // also began inside this button.
                 sprite.sprite = defaultSprite;
-                if (bound.bounds.Contains((Vector2)GetWorldPosition(testTouch.position)) && isTouchedIn)
+                if (bound.bounds.Contains((Vector2)GetWorldPosition(touch.position)) && isTouchedIn)
                 {
                     OnTouchRelease();                    
                 }
